@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Ads;
+using static Ads;
 
 public class MenuLogic : MonoBehaviour {
 
