@@ -49,7 +49,7 @@ public class ForcefieldLogic : MonoBehaviour {
 	{
 		if (col.gameObject.tag == "projectile") {
 			hitPoints--;
-			col.gameObject.GetComponent<ProjectileLogic>().BlowUp();
+			col.gameObject.GetComponent<BaseProjectileLogic>().BlowUp();
 			if(hitPoints == 2){
 				gameObject.GetComponent<SpriteRenderer>().color = new Color(1,0,0.64f);
 			}

@@ -47,6 +47,23 @@ public static class Game
 		return Scene;
 	}
 
+	// Stops the gun and clears the fireballs, so that a test places its own.
+	public static void Quiet()
+	{
+		GunLogic.time = float.MaxValue;
+		GunLogic.shots = 0;
+		foreach (var fireball in GameObject.FindGameObjectsWithTag("projectile"))
+			UnityEngine.Object.Destroy(fireball);
+		Engine.Step();
+	}
+
+	public static void ClearClouds()
+	{
+		foreach (var cloud in GameObject.FindGameObjectsWithTag("shield"))
+			UnityEngine.Object.Destroy(cloud);
+		Engine.Step();
+	}
+
 	public static void Run(float seconds) => Engine.Step((int)Math.Round(seconds * 60));
 
 	public static void Click(string button)
@@ -54,6 +71,8 @@ public static class Game
 		Assert.True(Scene.Click(button), button + " is not shown");
 		Engine.Step();
 	}
+
+	public static void Tap(GameObject obj) => Tap(obj.transform.position);
 
 	public static void Tap(Vector3 world)
 	{
@@ -68,11 +87,14 @@ public static class Game
 		Engine.Step();
 	}
 
+	// A fireball already clear of the board's top, so that it bounces.
 	public static GameObject Fireball(float x, float y, float angle = 180, bool big = false) => GunLogic.CreateProjectile(new Vector3(x, y, 0), angle, big, false);
 
 	public static bool Shown(string name) => GameObject.Find(name) != null;
 
-	public static string Text(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+	public static string Text(string name) => Get<UnityEngine.UI.Text>(name).text;
+
+	public static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
 	public static int Count(string tag) => GameObject.FindGameObjectsWithTag(tag).Length;
 
