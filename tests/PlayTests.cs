@@ -6,12 +6,6 @@ using Xunit;
 
 public class PlayTests
 {
-	static float AngleAboutCenter(GameObject obj)
-	{
-		var offset = obj.transform.position - DestructionManager.center;
-		return Mathf.Atan2(offset.y, offset.x) * 180 / Mathf.PI;
-	}
-
 	static GameObject DropOn(GameObject target, bool big = false) => Game.Fireball(target.transform.position.x, target.transform.position.y + 1.2f, 180, big);
 
 	// Taps seven fireballs in a row, one a frame.
@@ -330,9 +324,9 @@ public class RoundTests
 		Assert.False(ForcefieldLogic.timeWarp);
 		Assert.Same(Shader.Find("Sprites/Default"), SharedMaterial.shader);
 		// Each regrown cloud is 18 degrees on from its ring's next slot, as the ring has turned.
-		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_0_1")) + 18, AngleAboutCenter(GameObject.Find("shield_0_0")), 1);
-		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_1_3")) + 18, AngleAboutCenter(GameObject.Find("shield_1_2")), 1);
-		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_2_0")) - 18, AngleAboutCenter(GameObject.Find("shield_2_1")), 1);
+		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_0_1")) + 18, AngleAboutCenter(GameObject.Find("shield_0_0")), 0.1f);
+		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_1_3")) + 18, AngleAboutCenter(GameObject.Find("shield_1_2")), 0.1f);
+		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_2_0")) - 18, AngleAboutCenter(GameObject.Find("shield_2_1")), 0.1f);
 		Game.NoErrors();
 	}
 
@@ -346,9 +340,9 @@ public class RoundTests
 		var outer = GameObject.Find("shield_2_0");
 		var turns = new[] { AngleAboutCenter(inner), AngleAboutCenter(middle), AngleAboutCenter(outer) };
 		Game.Run(1);
-		Assert.Equal(turns[0] + 15, AngleAboutCenter(inner), 1);
-		Assert.Equal(turns[1] - 15, AngleAboutCenter(middle), 1);
-		Assert.Equal(turns[2] + 15, AngleAboutCenter(outer), 1);
+		Assert.Equal(turns[0] + 15, AngleAboutCenter(inner), 0.1f);
+		Assert.Equal(turns[1] - 15, AngleAboutCenter(middle), 0.1f);
+		Assert.Equal(turns[2] + 15, AngleAboutCenter(outer), 0.1f);
 
 		GunLogic.shots = 1;
 		var fireball = Game.Fireball(outer.transform.position.x, outer.transform.position.y + 0.3f);
