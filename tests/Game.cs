@@ -39,9 +39,9 @@ public static class Game
 	}
 
 	// From the title into play, with the camera moved to the centre.
-	public static Scene Play()
+	public static Scene Play(string prefsFile = null)
 	{
-		Title();
+		Title(prefsFile);
 		Click("GoButton");
 		Run(1.3f);
 		return Scene;
@@ -62,6 +62,15 @@ public static class Game
 		foreach (var cloud in GameObject.FindGameObjectsWithTag("shield"))
 			UnityEngine.Object.Destroy(cloud);
 		Engine.Step();
+	}
+
+	// A fireball onto the core, with no cloud or forcefield in its way, and the explosions waited out.
+	public static void LoseRound()
+	{
+		Quiet();
+		ClearClouds();
+		Fireball(DestructionManager.core.transform.position.x, DestructionManager.core.transform.position.y + 1);
+		Run(2.5f);
 	}
 
 	public static void Run(float seconds) => Engine.Step((int)Math.Round(seconds * 60));

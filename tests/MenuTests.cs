@@ -12,14 +12,6 @@ public class MenuTests
 		return file;
 	}
 
-	static void PlayFrom(string prefs)
-	{
-		Game.Title(prefs);
-		Game.Click("GoButton");
-		Game.Run(1.3f);
-		Game.Quiet();
-	}
-
 	static void TapScreen()
 	{
 		Engine.Tap(540, 960);
@@ -51,7 +43,8 @@ public class MenuTests
 	public void EscapeWhilePausedOrAfterGameOverGoesBackToTheTitle()
 	{
 		string prefs = Prefs("");
-		PlayFrom(prefs);
+		Game.Play(prefs);
+		Game.Quiet();
 		Game.Tap(Game.Fireball(0, 2));
 		Game.Fireball(-1, 2);
 		var core = DestructionManager.core;
@@ -72,10 +65,7 @@ public class MenuTests
 		Game.Click("GoButton");
 		Game.Run(1.3f);
 		Assert.Equal(30, Game.Count("shield"));
-		Game.Quiet();
-		Game.ClearClouds();
-		Game.Fireball(DestructionManager.core.transform.position.x, DestructionManager.core.transform.position.y + 1);
-		Game.Run(2.5f);
+		Game.LoseRound();
 		Assert.True(DestructionManager.gameOver);
 		Game.Escape();
 		Assert.True(DestructionManager.titleScreen && !DestructionManager.gameOver && DestructionManager.core != null);
@@ -190,7 +180,8 @@ public class MenuTests
 	public void QuittingKeepsABeatenRecordForTheNextStart()
 	{
 		string prefs = Prefs("record=5\n");
-		PlayFrom(prefs);
+		Game.Play(prefs);
+		Game.Quiet();
 		Game.Tap(Game.Fireball(0, 2));
 		Engine.Quit();
 		Assert.Contains("record=10", File.ReadAllText(prefs));

@@ -357,9 +357,7 @@ public class RoundTests
 	public void AFireballOnTheCoreEndsTheRoundAndKeepsTheRecord()
 	{
 		string prefs = System.IO.Path.GetTempFileName();
-		Game.Title(prefs);
-		Game.Click("GoButton");
-		Game.Run(1.3f);
+		Game.Play(prefs);
 		Game.Quiet();
 		Game.ClearClouds();
 		Game.Tap(Game.Fireball(0, 2));
@@ -391,10 +389,7 @@ public class RoundTests
 		DestructionManager.mode = 2;
 		DestructionManager.shotInterval = 0.6f;
 		DestructionManager.score = 40;
-		Game.Quiet();
-		Game.ClearClouds();
-		Game.Fireball(DestructionManager.core.transform.position.x, DestructionManager.core.transform.position.y + 1);
-		Game.Run(2.5f);
+		Game.LoseRound();
 		Game.Fireball(0, 2);
 		Game.Click("GoButton");
 		Assert.Equal("0", Game.Text("ScoreUI"));

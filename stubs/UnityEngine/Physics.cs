@@ -101,11 +101,7 @@ namespace UnityEngine
 					GameObject a = bodies[i], b = bodies[j];
 					var bodyA = a.GetComponent<Rigidbody2D>();
 					var bodyB = b.GetComponent<Rigidbody2D>();
-					if (a.doomed || b.doomed || ColliderOf(a) == null || ColliderOf(b) == null || !(Moving(bodyA) || Moving(bodyB)))
-						continue;
-					ColliderOf(a).Box(out var boxA);
-					ColliderOf(b).Box(out var boxB);
-					if (!Overlap(boxA, boxB, out var normal, out float depth))
+					if (!(Moving(bodyA) || Moving(bodyB)) || !Touching(a, b, out var normal, out float depth))
 						continue;
 					touching.Add((a, b));
 					string message = contacts.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
@@ -119,13 +115,19 @@ namespace UnityEngine
 			foreach (var (a, b) in contacts)
 				if (!touching.Contains((a, b)) && ColliderOf(a) != null && ColliderOf(b) != null)
 				{
-					ColliderOf(a).Box(out var boxA);
-					ColliderOf(b).Box(out var boxB);
-					Overlap(boxA, boxB, out var normal, out _);
+					Touching(a, b, out var normal, out _);
 					Send(a, b, "OnCollisionExit2D", normal);
 					Send(b, a, "OnCollisionExit2D", -normal);
 				}
 			contacts = touching;
+		}
+
+		static bool Touching(GameObject a, GameObject b, out Vector3 normal, out float depth)
+		{
+			normal = default;
+			depth = 0;
+			Bounds boxA = default, boxB = default;
+			return ColliderOf(a)?.Box(out boxA) == true && ColliderOf(b)?.Box(out boxB) == true && Overlap(boxA, boxB, out normal, out depth);
 		}
 
 		// The normal points from the other object to the one that gets the message.
