@@ -50,6 +50,7 @@ public class ForcefieldLogic : MonoBehaviour {
 		if (col.gameObject.tag == "projectile") {
 			hitPoints--;
 			col.gameObject.GetComponent<BaseProjectileLogic>().BlowUp();
+			GunLogic.shots--;
 			if(hitPoints == 2){
 				gameObject.GetComponent<SpriteRenderer>().color = new Color(1,0,0.64f);
 			}
@@ -57,7 +58,7 @@ public class ForcefieldLogic : MonoBehaviour {
 				gameObject.GetComponent<SpriteRenderer>().color = Color.red;
 			}
 			if(hitPoints == 0){
-				Destroy (gameObject);
+				DestroyForcefield();
 			
 			}
 		}

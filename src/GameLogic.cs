@@ -307,7 +307,9 @@ public class GameLogic : MonoBehaviour
                     Object.DestroyObject(proj);
                 }
                 // Destroying the core also removes any forcefield, which CreateForcefield parents
-                // to it; InitStage then builds a fresh core.
+                // to it, so a time warp it started ends here; InitStage then builds a fresh core.
+                ForcefieldLogic.timeWarp = false;
+                RestoreStage();
                 Object.DestroyObject(DestructionManager.core);
                 InitStage();
                 gameObject.GetComponent<TutorialLogic>().ReturnToMainMenu();
@@ -608,6 +610,12 @@ public class GameLogic : MonoBehaviour
             // the shield by a rounded degree or more, the rings turned the other way and the
             // offset is negated.
             if (Mathf.RoundToInt(angleNew) != 0)
+            {
+                offsetRad *= -1;
+            }
+            // A shield of layer 1 turned the other way, and CreateShield mirrors the offset for
+            // that layer, so the offset is taken back to the sense of layers 0 and 2.
+            if (gameObject.name.Substring(7, 1) == "1")
             {
                 offsetRad *= -1;
             }

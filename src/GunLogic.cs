@@ -66,6 +66,7 @@ public class GunLogic : MonoBehaviour {
                     Vector3 pos = shot.transform.position;
                     pos.x = -1 * pos.x;
                     Instantiate(shot, pos, Quaternion.identity);
+                    shots++;
                 }
                 
             }
@@ -160,6 +161,7 @@ public class GunLogic : MonoBehaviour {
             foreach (GameObject o in offscreen)
             {
                 Destroy(o);
+                shots--;
             }
             if (Random.Range(0, 10) <= 3)
             {

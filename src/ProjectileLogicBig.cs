@@ -41,7 +41,7 @@ public class ProjectileLogicBig : BaseProjectileLogic {
 		if(Random.Range(0,100) > 50)
 		{
 			angle1 = Random.Range (30f, 60f);
-			angle2 = 360 - (2 * angle1);
+			angle2 = 360 - angle1;
 		}
 		else
 		{
@@ -58,6 +58,7 @@ public class ProjectileLogicBig : BaseProjectileLogic {
 
         shot = GunLogic.CreateProjectile(gameObject.transform.position, angle2, false, false);
         shot.transform.position -= offset;
+        GunLogic.shots += 2;
 
 		RuntimeAnimatorController rac = Resources.Load("Animations/explosionControler", typeof(RuntimeAnimatorController)) as RuntimeAnimatorController;
 

@@ -48,8 +48,12 @@ public class MenuTests
 		Game.Tap(Game.Fireball(0, 2));
 		Game.Fireball(-1, 2);
 		var core = DestructionManager.core;
+		Game.Get<GameLogic>("GameBoard").CreateForcefield();
+		Engine.Step();
+		Game.Tap(DestructionManager.forceField);
 		Game.Escape();
 		Game.Escape();
+		Assert.False(ForcefieldLogic.timeWarp);
 		Assert.Contains("record=10", File.ReadAllText(prefs));
 		Assert.Equal("HI: 10", Game.Text("HiScoreUI"));
 		Assert.True(core == null && DestructionManager.core != null);

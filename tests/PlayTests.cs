@@ -92,6 +92,7 @@ public class PlayTests
 		var twins = GameObject.FindGameObjectsWithTag("projectile");
 		Assert.Equal(2, twins.Length);
 		Assert.Equal(twins[0].transform.position.x, -twins[1].transform.position.x, 3);
+		Assert.Equal(2, GunLogic.shots);
 		At(60.1f);
 		Assert.Equal((4, 1.5f), (DestructionManager.mode, DestructionManager.shotInterval));
 		Game.Quiet();
@@ -178,9 +179,11 @@ public class PlayTests
 
 		DestructionManager.mode = 0;
 		var big = Game.Fireball(0, 1, 180, true);
+		GunLogic.shots = 1;
 		Game.Tap(big);
 		var halves = GameObject.FindGameObjectsWithTag("projectile").Select(f => f.transform).ToList();
 		Assert.Equal(2, halves.Count);
+		Assert.Equal(2, GunLogic.shots);
 		float apart = Mathf.Abs(halves[0].position.x - halves[1].position.x);
 		Game.Run(0.3f);
 		Assert.True(Mathf.Abs(halves[0].position.x - halves[1].position.x) > apart);
@@ -241,9 +244,11 @@ public class PlayTests
 			Assert.Equal(after, colour.color);
 			Assert.Equal(0, Game.Count("projectile"));
 		}
+		GunLogic.shots = 1;
 		DropOn(forcefield);
 		Game.Run(1);
 		Assert.True(forcefield == null);
+		Assert.Equal(0, GunLogic.shots);
 		Assert.False(DestructionManager.gameOver);
 
 		// A big fireball is blown up too, and its halves hit the forcefield again.
@@ -299,6 +304,19 @@ public class RoundTests
 		Assert.False(ForcefieldLogic.timeWarp);
 		Assert.Same(Shader.Find("Sprites/Default"), SharedMaterial.shader);
 		Assert.Equal(-11, Game.Get<SpriteRenderer>("BackgroundBW").sortingOrder);
+
+		// Broken by its last hit during the warp, the forcefield ends the warp too.
+		Game.Quiet();
+		Board.CreateForcefield();
+		Engine.Step();
+		Game.Tap(DestructionManager.forceField);
+		var field = DestructionManager.forceField.transform.position;
+		for (int hit = 0; hit < 3; hit++)
+			Game.Fireball(field.x, field.y);
+		Game.Run(0.1f);
+		Assert.True(DestructionManager.forceField == null);
+		Assert.False(ForcefieldLogic.timeWarp);
+		Assert.Same(Shader.Find("Sprites/Default"), SharedMaterial.shader);
 		Game.NoErrors();
 	}
 
@@ -327,6 +345,19 @@ public class RoundTests
 		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_0_1")) + 18, AngleAboutCenter(GameObject.Find("shield_0_0")), 0.1f);
 		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_1_3")) + 18, AngleAboutCenter(GameObject.Find("shield_1_2")), 0.1f);
 		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_2_0")) - 18, AngleAboutCenter(GameObject.Find("shield_2_1")), 0.1f);
+
+		// With all of ring 0 gone, the first cloud found turns the other way; ring 0 still regrows
+		// in step with ring 2.
+		Game.Run(2);
+		foreach (var cloud in GameObject.FindGameObjectsWithTag("shield").Where(c => c.name.StartsWith("shield_0_")))
+			Object.Destroy(cloud);
+		Board.CreateForcefield();
+		var last = Game.Fireball(0, 2);
+		Engine.Step();
+		Game.Tap(DestructionManager.forceField);
+		Game.Tap(last);
+		Assert.Equal(30, Game.Count("shield"));
+		Assert.Equal(AngleAboutCenter(GameObject.Find("shield_2_0")), AngleAboutCenter(GameObject.Find("shield_0_0")), 0.1f);
 		Game.NoErrors();
 	}
 
