@@ -516,7 +516,7 @@ public class GameLogic : MonoBehaviour
 
         Sprite shieldSprite = Resources.Load("Sprites/cloud1", typeof(Sprite)) as Sprite;
         // 2π over 20 slots gives 0.314 rad, or 18°, between neighbouring slots.
-        float step = 6.2831855f / size;
+        float step = 2 * Mathf.PI / size;
         float dist = radius + height * 1.5f;
 
         // Distances from the center are r + 1.5h, r + 2.25h and r + 3h for layers 0, 1 and 2.
@@ -589,7 +589,7 @@ public class GameLogic : MonoBehaviour
         //если еще остались целые щиты, регенерируем недостающие, чтобы они догнали движение остальных.
         //чтобы определить отклонение от "нормы", сравниваем их вектора от центра - чтобы найти точный угол, используем первый найденный щит
             var gameObject = shieldList[0];
-        float step = 6.2831855f / size;
+        float step = 2 * Mathf.PI / size;
         // For example, shield_2_15 gives slot 15.
         int pos = int.Parse(gameObject.name.Substring(9));
 
@@ -600,7 +600,7 @@ public class GameLogic : MonoBehaviour
         // Vector3.Angle gives an unsigned angle in degrees between the shield's current direction
         // and the direction its slot started at; for example, 30° becomes 0.5236 rad.
         float angle=Vector3.Angle(vecRelative, vecRelativeNorm);
-        float offsetRad = angle / 360 * 2 * 3.1415927f;
+        float offsetRad = angle / 360 * 2 * Mathf.PI;
             
             Vector3 pos3dNew = new Vector3(1 * Mathf.Sin(pos * step + offsetRad) + DestructionManager.center.x, 1 * Mathf.Cos(pos * step + offsetRad) + DestructionManager.center.y, 0);
             Vector3 vecRelativeNew = pos3dNew - DestructionManager.center;
