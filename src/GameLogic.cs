@@ -245,21 +245,21 @@ public class GameLogic : MonoBehaviour
                     // elsewhere are skipped here.
                     if (shields[layer, i] != null)
                     {
-                        var gameObject = shields[layer, i];
+                        var shield = shields[layer, i];
                         // Even layers turn one way and layer 1 the other; RotateAround takes its
                         // angle in degrees.
                         Vector3 rotationVector = layer % 2 == 0 ? Vector3.forward : Vector3.back;
                         if (ForcefieldLogic.timeWarp)
                         {
-                            gameObject.transform.RotateAround(DestructionManager.center, rotationVector, Time.deltaTime * shieldSpeed * 0.1f);
+                            shield.transform.RotateAround(DestructionManager.center, rotationVector, Time.deltaTime * shieldSpeed * 0.1f);
                         }
                         else
                         {
-                            gameObject.transform.RotateAround(DestructionManager.center, rotationVector, Time.deltaTime * shieldSpeed);
+                            shield.transform.RotateAround(DestructionManager.center, rotationVector, Time.deltaTime * shieldSpeed);
                         }
                         // RotateAround also turns the object itself, so its rotation is reset to
                         // keep each cloud upright while it orbits.
-                        gameObject.transform.eulerAngles = Vector3.zero;
+                        shield.transform.eulerAngles = Vector3.zero;
                     }
                 }
             // Checked once per frame after all taps, so crossing 8 gives a single forcefield and
@@ -588,12 +588,12 @@ public class GameLogic : MonoBehaviour
         { 
         //если еще остались целые щиты, регенерируем недостающие, чтобы они догнали движение остальных.
         //чтобы определить отклонение от "нормы", сравниваем их вектора от центра - чтобы найти точный угол, используем первый найденный щит
-            var gameObject = shieldList[0];
+            var shield = shieldList[0];
         float step = 2 * Mathf.PI / size;
         // For example, shield_2_15 gives slot 15.
-        int pos = int.Parse(gameObject.name.Substring(9));
+        int pos = int.Parse(shield.name.Substring(9));
 
-        Vector3 vecRelative = gameObject.transform.position - DestructionManager.center;
+        Vector3 vecRelative = shield.transform.position - DestructionManager.center;
 
         Vector3 pos3dNorm = new Vector3(1 * Mathf.Sin(pos * step) + DestructionManager.center.x, 1 * Mathf.Cos(pos * step) + DestructionManager.center.y, 0);
         Vector3 vecRelativeNorm = pos3dNorm - DestructionManager.center;            
@@ -615,7 +615,7 @@ public class GameLogic : MonoBehaviour
             }
             // A shield of layer 1 turned the other way, and CreateShield mirrors the offset for
             // that layer, so the offset is taken back to the sense of layers 0 and 2.
-            if (gameObject.name.Substring(7, 1) == "1")
+            if (shield.name.Substring(7, 1) == "1")
             {
                 offsetRad *= -1;
             }
