@@ -341,7 +341,7 @@ public class GameLogic : MonoBehaviour
 
         // GameObject.Find does not return inactive objects, so each UI object is found and cached
         // in DestructionManager before it is hidden.
-        DestructionManager.button = GameObject.Find("GoButton") as GameObject;
+        DestructionManager.button = GameObject.Find("GoButton");
 
         DestructionManager.comboTime = GameObject.Find("ComboTime");
         DestructionManager.comboTime.SetActive(false);
@@ -419,7 +419,7 @@ public class GameLogic : MonoBehaviour
         DestructionManager.core = new GameObject("core");
         var sr = DestructionManager.core.AddComponent<SpriteRenderer>();
         sr.sprite = coreSprite;
-        var coll = DestructionManager.core.AddComponent<PolygonCollider2D>();
+        DestructionManager.core.AddComponent<PolygonCollider2D>();
 
         var rb = DestructionManager.core.AddComponent<Rigidbody2D>();
         rb.gravityScale = 0.0f;
@@ -432,7 +432,7 @@ public class GameLogic : MonoBehaviour
         float scaleCoefficient = DestructionManager.cameraScale * 0.25f / diameter;
         coreScale = scaleCoefficient;
         DestructionManager.core.transform.localScale = new Vector3(scaleCoefficient, scaleCoefficient, 1.0f);
-        var coreCollision = DestructionManager.core.AddComponent<CoreLogic>();
+        DestructionManager.core.AddComponent<CoreLogic>();
 
         // Read after scaling, so radius is a quarter of the core's height and height is 1.25 times
         // that; both set the ring distances.
@@ -545,7 +545,7 @@ public class GameLogic : MonoBehaviour
         // Sorting orders 3, 2 and 1 draw the inner ring over the outer ones.
         sr.sortingOrder = 3 - lvl;
 
-        var coll = newShield.AddComponent<EdgeCollider2D>();
+        newShield.AddComponent<EdgeCollider2D>();
         var rb = newShield.AddComponent<Rigidbody2D>();
         rb.gravityScale = 0.0f;
         rb.mass = 0.0f;
@@ -561,7 +561,7 @@ public class GameLogic : MonoBehaviour
         float scaleCoefficient = DestructionManager.cameraScale * 0.06f / diameter; 
         newShield.transform.localScale = new Vector3(scaleCoefficient, scaleCoefficient, 1.0f);
 
-        var shieldCollision = newShield.AddComponent<ShieldCollision>();
+        newShield.AddComponent<ShieldCollision>();
         return newShield;
     }
     private void RegenShields()
@@ -740,13 +740,13 @@ public class GameLogic : MonoBehaviour
             // Scaled relative to the core, so its size follows the core's.
             float scaleCoefficient = coreScale * 0.55f;
             DestructionManager.forceField.transform.localScale = new Vector3(scaleCoefficient, scaleCoefficient, 1.0f);
-            var coll = DestructionManager.forceField.AddComponent<PolygonCollider2D>();
+            DestructionManager.forceField.AddComponent<PolygonCollider2D>();
             var rb = DestructionManager.forceField.AddComponent<Rigidbody2D>();
             rb.gravityScale = 0.0f;
             rb.mass = 0.0f;
             rb.isKinematic = true;
-            var edgecoll = DestructionManager.forceField.AddComponent<EdgeCollider2D>();
-            var forcecoll = DestructionManager.forceField.AddComponent<ForcefieldLogic>();
+            DestructionManager.forceField.AddComponent<EdgeCollider2D>();
+            DestructionManager.forceField.AddComponent<ForcefieldLogic>();
             // Parented to the core so it moves with it and is destroyed with it; localPosition is
             // in the core's scaled space.
             DestructionManager.forceField.transform.SetParent(DestructionManager.core.transform);

@@ -96,7 +96,7 @@ public class GunLogic : MonoBehaviour {
         Sprite newSprite = Resources.Load(path  , typeof(Sprite)) as Sprite;
         renderer.sprite = newSprite;
 
-        PolygonCollider2D projColl = newObj.AddComponent<PolygonCollider2D>();
+        newObj.AddComponent<PolygonCollider2D>();
 
         Rigidbody2D body = newObj.AddComponent<Rigidbody2D>();
         body.gravityScale = 0;
