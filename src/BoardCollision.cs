@@ -31,10 +31,10 @@ public class BoardCollision : MonoBehaviour {
 		if(!projectile.init){
 			Vector2 normal = col.contacts[0].normal;
 			Vector2 objPos = obj.transform.position;
-			Vector2 startPoint = new Vector2(objPos.x + Mathf.Sin((projectile.angle / 360.0f)*2.0f*Mathf.PI), objPos.y + Mathf.Cos((projectile.angle / 360.0f)*2.0f*Mathf.PI));
+			Vector2 endPoint = new Vector2(objPos.x + Mathf.Sin((projectile.angle / 360.0f)*2.0f*Mathf.PI), objPos.y + Mathf.Cos((projectile.angle / 360.0f)*2.0f*Mathf.PI));
 			
-			Vector2 direction = startPoint - objPos;
-			float test = Vector2.Angle(normal, direction);
+			Vector2 direction = endPoint - objPos;
+			float incidence = Vector2.Angle(normal, direction);
 
 			float normalAngle = (360.0f)*(Mathf.Atan2(normal.x, normal.y) - Mathf.Atan2(Vector2.up.x, Vector2.up.y)) / 2.0f / Mathf.PI;
 			if(normalAngle < 0){
@@ -52,14 +52,14 @@ public class BoardCollision : MonoBehaviour {
 			}
 
 			if(toTest > normalAngle){
-				projectile.angle += 2 *(90.0f - test);
+				projectile.angle += 2 *(90.0f - incidence);
 				if(projectile.angle > 360.0f){
 					projectile.angle -= 360.0f;
 				}
 			}
 			else
 			{
-				projectile.angle -= 2 *(90.0f - test);
+				projectile.angle -= 2 *(90.0f - incidence);
 				if(projectile.angle < 0.0f){
 				projectile.angle += 360.0f;
 				}

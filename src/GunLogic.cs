@@ -121,8 +121,8 @@ public class GunLogic : MonoBehaviour {
             projectileScript.timeStamp = Time.time;
             projectileScript.init = init;
         }
-        float radius = renderer.bounds.size.y;
-        float scale =  DestructionManager.cameraScale * 0.07f / radius;
+        float diameter = renderer.bounds.size.y;
+        float scale =  DestructionManager.cameraScale * 0.07f / diameter;
         if(big)
         {
             scale *= 2.0f;
