@@ -380,7 +380,7 @@ public class GameLogic : MonoBehaviour
         var leftCollider = GameObject.Find("LeftCollider").GetComponent<BoxCollider2D>();
         // Only the width is adapted; the height stays at 10.
         Vector2 newDimensions = new Vector2(2.2f, 10.0f);
-        float phonescreenRatio = ((float)Screen.height / (float)Screen.width); // around 1.777 (16:9)
+        float phonescreenRatio = ((float)Screen.height / Screen.width); // around 1.777 (16:9)
         // Width grows with how tall the screen is: a ratio of 1.777 gives about 2.36, and a ratio
         // of 2.0 gives 3.29.
         float x = 4.15f * phonescreenRatio - 5.01f;
